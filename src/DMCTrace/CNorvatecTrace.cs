@@ -1,0 +1,585 @@
+using System;
+using System.Text;
+using System.IO;
+using System.Collections;
+using System.Threading;
+using System.Reflection;
+using System.Windows.Forms;
+using System.Diagnostics;
+using System.Globalization;
+
+namespace DMCTrace
+{
+	/// <summary>
+	/// Trace front end. Callers queue formatted lines through Add; a CThreadTrace worker started by
+	/// StartThread writes them to a file in one folder per day.
+	/// </summary>
+	public class CNorvatecTrace
+	{
+		public delegate void DoListTraceEvent(object sender, String TraceMsg);
+
+		public delegate void DoMailEvent(object sender, String Id, String Subject, String Msg, String[] Files);
+
+		public bool _Activated;
+
+		public string _Version;
+
+		public string _Name;
+
+		public static Object _traceSync;
+
+		public Queue qWrite;
+
+		public CThreadTrace objThread;
+
+		public Int64 Tracelevel;
+
+		public string PathEmailError;
+
+		public string ReceiverEmail;
+
+		static bool _fAppRunningAsService;
+
+		DoListTraceEvent ListTraceEvent;
+
+		CultureInfo cultureinfo;
+
+		private DoMailEvent MailEvent;
+
+		public event DoListTraceEvent FireListTrace
+		{
+			add
+			{
+				// The compare-exchange loop retries until no other thread has changed the delegate
+				// between the read and the swap, so concurrent subscriptions are not lost.
+				DoListTraceEvent doListTraceEvent = ListTraceEvent;
+				DoListTraceEvent comparand;
+				do
+				{
+					comparand = doListTraceEvent;
+					DoListTraceEvent value2 = (DoListTraceEvent)Delegate.Combine(comparand, value);
+					doListTraceEvent = Interlocked.CompareExchange(ref ListTraceEvent, value2, comparand);
+				}
+				while (doListTraceEvent != comparand);
+			}
+			remove
+			{
+				DoListTraceEvent doListTraceEvent = ListTraceEvent;
+				DoListTraceEvent comparand;
+				do
+				{
+					comparand = doListTraceEvent;
+					DoListTraceEvent value2 = (DoListTraceEvent)Delegate.Remove(comparand, value);
+					doListTraceEvent = Interlocked.CompareExchange(ref ListTraceEvent, value2, comparand);
+				}
+				while (doListTraceEvent != comparand);
+			}
+		}
+
+		public event DoMailEvent FireMail
+		{
+			add
+			{
+				DoMailEvent doMailEvent = MailEvent;
+				DoMailEvent comparand;
+				do
+				{
+					comparand = doMailEvent;
+					DoMailEvent value2 = (DoMailEvent)Delegate.Combine(comparand, value);
+					doMailEvent = Interlocked.CompareExchange(ref MailEvent, value2, comparand);
+				}
+				while (doMailEvent != comparand);
+			}
+			remove
+			{
+				DoMailEvent doMailEvent = MailEvent;
+				DoMailEvent comparand;
+				do
+				{
+					comparand = doMailEvent;
+					DoMailEvent value2 = (DoMailEvent)Delegate.Remove(comparand, value);
+					doMailEvent = Interlocked.CompareExchange(ref MailEvent, value2, comparand);
+				}
+				while (doMailEvent != comparand);
+			}
+		}
+
+		public CNorvatecTrace()
+		{
+			_Version = "";
+			_Name = "";
+			Tracelevel = 2147483647L;
+			PathEmailError = "";
+			ReceiverEmail = "";
+			// This overload always replaces the static lock object, which all instances and
+			// workers share. The other overload keeps an existing one.
+			_traceSync = new Object();
+			// Running as the SYSTEM account counts as running as a service. In that mode the
+			// worker does not forward lines to listeners.
+			_fAppRunningAsService = (SystemInformation.UserName.ToUpper() == "SYSTEM");
+			GetVersion();
+			cultureinfo = new CultureInfo("en-US");
+			PathEmailError = "";
+			qWrite = new Queue();
+			qWrite.Clear();
+		}
+
+		public CNorvatecTrace(string PathEmailError, string ReceiverEmail)
+		{
+			_Version = "";
+			_Name = "";
+			Tracelevel = 2147483647L;
+			this.PathEmailError = "";
+			this.ReceiverEmail = "";
+			if (_traceSync == null)
+			{
+				_traceSync = new Object();
+			}
+			_fAppRunningAsService = (SystemInformation.UserName.ToUpper() == "SYSTEM");
+			GetVersion();
+			cultureinfo = new CultureInfo("en-US");
+			this.PathEmailError = PathEmailError;
+			this.ReceiverEmail = ReceiverEmail;
+			qWrite = new Queue();
+			qWrite.Clear();
+		}
+
+		public void Add(enuTraceLev Level, string Id, string Msg)
+		{
+			if (_Activated)
+			{
+				// Unlike the four-argument overload, this one drops level 0 messages too while
+				// inactive.
+				string[] files = new string[0];
+				Add(Level, Id, Msg, files);
+			}
+		}
+
+		public void Add(enuTraceLev Level, string Id, string Msg, string[] Files)
+		{
+			long num = (long)Level;
+			// Level 0 always passes, even when inactive. Any other level passes only if every one
+			// of its bits is set in Tracelevel. For example, with Tracelevel 6 (binary 110), level
+			// 2 passes and level 3 is dropped.
+			if ((!_Activated || (num & Tracelevel) != num) && num != 0L)
+			{
+				return;
+			}
+			try
+			{
+				StringBuilder stringBuilder = new StringBuilder();
+				stringBuilder.Append(string.Format(cultureinfo, "[{0}_{1:d3}]: ", DateTime.Now.ToLongTimeString(), DateTime.Now.Millisecond));
+				stringBuilder.Append("[" + Id.PadRight(8, '_') + "]: ");
+				stringBuilder.Append("[" + string.Format("lev_{0}", (long)num) + "]: ");
+				string text = stringBuilder.ToString();
+				// A mail is raised only for level 0, only when there is a subscriber, and never
+				// for Id "BRALAVIO" in any letter case. The mail carries the full message,
+				// before the 2500-char cut below.
+				if (num == 0L && (object)MailEvent != null && Id.ToUpper() != "BRALAVIO")
+				{
+					StringBuilder stringBuilder2 = new StringBuilder();
+					stringBuilder2.Append("Bralavio Client Error ");
+					stringBuilder2.Append(SystemInformation.ComputerName);
+					stringBuilder2.Append(" ");
+					stringBuilder2.Append(DateTime.Now.ToString());
+					stringBuilder2.Append(":");
+					StringBuilder stringBuilder3 = new StringBuilder();
+					stringBuilder3.Append(text);
+					stringBuilder3.Append(Msg);
+					MailEvent(this, Id, stringBuilder2.ToString(), stringBuilder3.ToString(), Files);
+				}
+				string text2;
+				// Long messages keep their first 2500 chars. A 3000-char message ends with
+				// "remaining (500) chars".
+				if (Msg.Length > 2500)
+				{
+					int num2 = Msg.Length - 2500;
+					text2 = Msg.Substring(0, 2500) + "  <<< showing only 2500 chars, remaining (" + num2.ToString() + ") chars not shown...";
+				}
+				else
+				{
+					text2 = Msg;
+				}
+				// CR and LF each count as a separator, so "a\r\nb" splits into "a", "", "b". The
+				// empty pieces are skipped below.
+				char[] separator = "\r\n".ToCharArray();
+				string[] array = null;
+				array = text2.Split(separator);
+				if (array.Length > 1)
+				{
+					string[] array2 = array;
+					foreach (string text3 in array2)
+					{
+						if (text3.Length > 0)
+						{
+							lock (_traceSync)
+							{
+								qWrite.Enqueue(text + text3);
+							}
+						}
+						// Only the first non-empty line gets the time/id/level prefix. Later lines
+						// get "=> ". The prefix changes even after an empty piece, so a leading
+						// newline leaves every line with "=> ".
+						text = "=> ";
+					}
+				}
+				else
+				{
+					lock (_traceSync)
+					{
+						qWrite.Enqueue(text + text2);
+					}
+				}
+			}
+			catch (Exception)
+			{
+			}
+		}
+
+		public void StartThread(Int64 Activate, Int64 MaxDays, string PathTrace, string Filename, Int64 Tracelevel)
+		{
+			string text = string.Format(cultureinfo, "[{0}_{1:d3}]: ", DateTime.Now.ToLongTimeString(), DateTime.Now.Millisecond);
+			if ((object)ListTraceEvent != null)
+			{
+				ListTraceEvent(this, text + "Start Tracing Thread");
+			}
+			this.Tracelevel = Tracelevel;
+			CThreadTrace cThreadTrace = new CThreadTrace();
+			Thread thread = new Thread(cThreadTrace.Execute);
+			cThreadTrace.qRead = qWrite;
+			cThreadTrace.Activate = Activate;
+			cThreadTrace.MaxDays = MaxDays;
+			cThreadTrace.PathTrace = PathTrace;
+			cThreadTrace.Filename = Filename;
+			// The worker gets the listeners subscribed at this moment. Later subscribers to this
+			// instance are not forwarded to it.
+			cThreadTrace.FireListTrace += ListTraceEvent;
+			objThread = cThreadTrace;
+			thread.Start();
+			text = string.Format(cultureinfo, "[{0}_{1:d3}]: ", DateTime.Now.ToLongTimeString(), DateTime.Now.Millisecond);
+			if ((object)ListTraceEvent != null)
+			{
+				ListTraceEvent(this, text + "Running Trace Thread");
+			}
+			if ((object)ListTraceEvent != null && _fAppRunningAsService)
+			{
+				ListTraceEvent(this, text + "TRACING AND DEBUGGING.");
+				ListTraceEvent(this, text + "Tracing info:");
+				ListTraceEvent(this, text + "----------------------");
+				ListTraceEvent(this, text + "Apppath: " + PathTrace);
+				ListTraceEvent(this, text + "----------------------");
+			}
+		}
+
+		private void GetVersion()
+		{
+			try
+			{
+				string[] array = Assembly.GetExecutingAssembly().FullName.Split(',');
+				// FullName has the form "Name, Version=x.y.z.w, Culture=..., PublicKeyToken=...".
+				// Index 1 holds the version.
+				_Version = array[1].Replace("Version=", "").Trim();
+				_Name = array[0] + " ";
+			}
+			catch
+			{
+				_Version = "1.0.0";
+			}
+		}
+
+		public class CThreadTrace
+		{
+			CultureInfo cultureinfo;
+
+			public bool Destroy;
+
+			public string PathTrace;
+
+			public string Filename;
+
+			public Int64 MaxDays;
+
+			public Int64 Activate;
+
+			private DoListTraceEvent ListTraceEvent;
+
+			public Queue qRead;
+
+			public string ActivePath;
+
+			public DateTime tsLastFileCreate;
+
+			public event DoListTraceEvent FireListTrace
+			{
+				add
+				{
+					DoListTraceEvent doListTraceEvent = ListTraceEvent;
+					DoListTraceEvent comparand;
+					do
+					{
+						comparand = doListTraceEvent;
+						DoListTraceEvent value2 = (DoListTraceEvent)Delegate.Combine(comparand, value);
+						doListTraceEvent = Interlocked.CompareExchange(ref ListTraceEvent, value2, comparand);
+					}
+					while (doListTraceEvent != comparand);
+				}
+				remove
+				{
+					DoListTraceEvent doListTraceEvent = ListTraceEvent;
+					DoListTraceEvent comparand;
+					do
+					{
+						comparand = doListTraceEvent;
+						DoListTraceEvent value2 = (DoListTraceEvent)Delegate.Remove(comparand, value);
+						doListTraceEvent = Interlocked.CompareExchange(ref ListTraceEvent, value2, comparand);
+					}
+					while (doListTraceEvent != comparand);
+				}
+			}
+
+			public CThreadTrace()
+			{
+				PathTrace = "";
+				Filename = "";
+				MaxDays = 15L;
+				Activate = 1L;
+				ActivePath = "";
+			}
+
+			public void Execute()
+			{
+				Queue queue = new Queue();
+				DateTime now = DateTime.Now;
+				DateTime now2 = DateTime.Now;
+				cultureinfo = new CultureInfo("en-US");
+				string text = string.Format(cultureinfo, "[{0}_{1:d3}]: ", DateTime.Now.ToLongTimeString(), DateTime.Now.Millisecond);
+				qRead.Enqueue(text + "Start Trace Handling Thread");
+				while (!Destroy)
+				{
+					try
+					{
+						// tsLastFileCreate starts as DateTime.MinValue, so the first pass and each
+						// day change create the day folder and run the cleanup.
+						if (tsLastFileCreate != DateTime.Today)
+						{
+							text = string.Format(cultureinfo, "[{0}_{1:d3}]: ", DateTime.Now.ToLongTimeString(), DateTime.Now.Millisecond);
+							tsLastFileCreate = DateTime.Today;
+							// The folder name is yyyy-MM-dd under PathTrace, with a trailing
+							// backslash so Filename can be appended directly.
+							ActivePath = Path.Combine(PathTrace, string.Format(cultureinfo, "{0:yyyy-MM-dd}", tsLastFileCreate)) + "\\";
+							try
+							{
+								if (!Directory.Exists(ActivePath))
+								{
+									Directory.CreateDirectory(ActivePath);
+								}
+								lock (CNorvatecTrace._traceSync)
+								{
+									qRead.Enqueue(text + "Good: Activate Trace-file: " + ActivePath + Filename);
+								}
+							}
+							catch (Exception ex)
+							{
+								lock (CNorvatecTrace._traceSync)
+								{
+									qRead.Enqueue(text + "ERROR - Unable to create Tracing Directory " + ActivePath + ex.Message + ex.StackTrace);
+								}
+								// After a failed create, an empty ActivePath makes the file path
+								// just Filename, relative to the working directory.
+								ActivePath = "";
+							}
+							try
+							{
+								// MaxDays of 0 or less turns cleanup off. Only folders starting
+								// with "20" are checked. Their age comes from creation time in
+								// whole days, so with MaxDays 15 a folder created 15 days ago is
+								// deleted.
+								if (MaxDays > 0)
+								{
+									string[] directories = Directory.GetDirectories(PathTrace, "20*");
+									foreach (string text2 in directories)
+									{
+										if ((DateTime.Now - Directory.GetCreationTime(text2)).Days >= MaxDays)
+										{
+											Directory.Delete(text2, recursive: true);
+											lock (CNorvatecTrace._traceSync)
+											{
+												qRead.Enqueue(text + "Info: Delete old Tracingdirectory: " + text2);
+											}
+										}
+									}
+								}
+							}
+							catch (Exception ex2)
+							{
+								lock (CNorvatecTrace._traceSync)
+								{
+									qRead.Enqueue(text + "ERROR - Unable to Cleanup old Tracingdirectories " + ex2.Message + ex2.StackTrace);
+								}
+							}
+						}
+						// The 50 ms sleep sets the polling rate of the loop.
+						Thread.Sleep(50);
+						if (qRead.Count > 0)
+						{
+							while (qRead.Count > 0)
+							{
+								string text3;
+								lock (CNorvatecTrace._traceSync)
+								{
+									object obj = qRead.Dequeue();
+									text3 = ((obj != null) ? obj.ToString() : "");
+								}
+								if (text3.Length <= 0)
+								{
+									continue;
+								}
+								StringBuilder stringBuilder = new StringBuilder();
+								byte[] bytes = GetBytes(text3);
+								foreach (byte b in bytes)
+								{
+									// Bytes below 20 are written as "#$" plus two hex digits, so a
+									// tab (9) becomes "#$09".
+									if (b < 20)
+									{
+										stringBuilder.Append(string.Format("#${0:x2}", b));
+									}
+									else
+									{
+										stringBuilder.Append((char)b);
+									}
+								}
+								text3 = stringBuilder.ToString();
+								lock (CNorvatecTrace._traceSync)
+								{
+									queue.Enqueue(text3);
+								}
+								if (!CNorvatecTrace._fAppRunningAsService && (Delegate)ListTraceEvent != null)
+								{
+									ListTraceEvent(this, text3);
+								}
+							}
+						}
+						TimeSpan timeSpan = DateTime.Now - now;
+						// TimeSpan.Seconds is the 0–59 seconds part of the interval, not its
+						// total. A flush happens when that part is at least 5 or more than 1000
+						// lines are waiting.
+						if (queue.Count > 0 && (timeSpan.Seconds >= 5 || queue.Count > 1000))
+						{
+							now = DateTime.Now;
+							FlushQToFile(queue, ActivePath + Filename);
+							GC.Collect();
+						}
+					}
+					catch (Exception)
+					{
+					}
+				}
+				// After Destroy is set, the remaining lines and a runtime summary are flushed
+				// once. Then both queues are cleared.
+				try
+				{
+					text = string.Format(cultureinfo, "[{0}_{1:d3}]: ", DateTime.Now.ToLongTimeString(), DateTime.Now.Millisecond);
+					TimeSpan timeSpan = DateTime.Now - now2;
+					queue.Enqueue(text + "Trace Thread Ends - Runtime(days hours:minutes:seconds): " + timeSpan.TotalDays.ToString("0.00000") + " " + timeSpan.TotalHours.ToString("0.00000") + ":" + timeSpan.Minutes.ToString("00") + ":" + timeSpan.Seconds.ToString("00"));
+					FlushQToFile(queue, ActivePath + Filename);
+					qRead.Clear();
+					queue.Clear();
+				}
+				catch (Exception)
+				{
+				}
+			}
+
+			public byte[] GetBytes(string DataIn)
+			{
+				int num = 0;
+				byte[] array = new byte[DataIn.Length];
+				string text = DataIn;
+				foreach (char value in text)
+				{
+					// The cast keeps only the low 8 bits of each char. The array has exactly one
+					// byte per char.
+					array[num] = (byte)value;
+					num++;
+				}
+				return array;
+			}
+
+			/// <summary>
+			/// Every failure here, including an error while opening the file, is reported to
+			/// listeners instead of thrown.
+			/// </summary>
+			private void WriteErr2File(string err, string TraceFname)
+			{
+				try
+				{
+					using (StreamWriter streamWriter = File.AppendText(TraceFname))
+					{
+						try
+						{
+							if (err != null)
+							{
+								string text = string.Format("{0}\t ERROR: {1}", DateTime.Now.ToLongTimeString(), err);
+								streamWriter.WriteLine(text);
+								if ((Delegate)ListTraceEvent != null)
+								{
+									ListTraceEvent(this, text);
+								}
+							}
+						}
+						catch
+						{
+							if ((Delegate)ListTraceEvent != null)
+							{
+								ListTraceEvent(this, "Unable to log messages: " + err);
+							}
+						}
+						streamWriter.Close();
+					}
+				}
+				catch
+				{
+					if ((Delegate)ListTraceEvent != null)
+					{
+						ListTraceEvent(this, "Unable to log messages: " + err);
+					}
+				}
+			}
+
+			/// <summary>
+			/// The queue is emptied line by line. A failing line is reported to listeners and the
+			/// loop moves on. An error while opening the file propagates to the caller.
+			/// </summary>
+			private void FlushQToFile(Queue FileQueue, string TraceFilename)
+			{
+				using (StreamWriter streamWriter = File.AppendText(TraceFilename))
+				{
+					while (FileQueue.Count > 0)
+					{
+						try
+						{
+							object obj = null;
+							lock (CNorvatecTrace._traceSync)
+							{
+								obj = FileQueue.Dequeue();
+							}
+							if (obj != null)
+							{
+								streamWriter.WriteLine(obj.ToString());
+							}
+						}
+						catch
+						{
+							if ((Delegate)ListTraceEvent != null)
+							{
+								ListTraceEvent(this, "ERROR ON FLUSHING QUEUE TO LOGFILE... ");
+							}
+						}
+					}
+					streamWriter.Close();
+				}
+			}
+		}
+	}
+}
