@@ -779,6 +779,11 @@ namespace DMCIni
         /// </summary>
         public const string NUR_PLAUSIBILITÄT = "#§";
 
+        /// <summary>
+        /// Vorsatz einer Zeile, die nur bei der Plausibilitätsprüfung geprüft wird (z.B. "#5;2;NUM;Text").
+        /// </summary>
+        public const string strDistributionOnlyIf = "#";
+
         public enum ObjektId { Datei = 33, Concat = 38, Regel = 167, Produktkennung = 58, SteuerbyteAlpha = 59, FrankierartNum = 60 }
     }
     #endregion CONST_INI_TAGS
