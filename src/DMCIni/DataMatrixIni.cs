@@ -134,7 +134,7 @@ namespace DMCIni
                     // towards nLineNo.
                     if (s.Length < 3) continue;
 
-                    if (s.StartsWith("//") || !s.StartsWith("["))
+                    if (!s.StartsWith("//"))
                     {
                         if (s.StartsWith("[") && s.EndsWith("]"))
                         {
@@ -177,7 +177,8 @@ namespace DMCIni
                 switch (c)
                 {
                     case '!':
-                        o = new objDatei { Id = s };
+                        // The file is known by its name without the '!', e.g. [!08] as "08".
+                        o = new objDatei { Id = s.Substring(1) };
                         break;
 
                     case '&':

@@ -385,11 +385,11 @@ namespace DMCIni
             List<objLine> objAusVerweis = new List<objLine>();
             foreach (string strLine in DatenInitial)
             {
-                // Blank lines and lines starting with ERROR (blanks ignored) are not field
-                // definitions. The ERRlen length rule is one of them and is read separately by
-                // IstGültigeLänge.
+                // Blank lines and lines starting with ERR (blanks ignored), such as ERROR lines and
+                // the ERRlen length rule, are not field definitions. The length rule is read
+                // separately by IstGültigeLänge.
                 if (! string.IsNullOrEmpty(strLine) && 
-                    (! strLine.Trim().Replace(" ", "").StartsWith("ERROR")))
+                    (! strLine.Trim().Replace(" ", "").StartsWith("ERR")))
                 {
                     bool bItemAlreadyInErrorlist = _lastLine == strLine;
                     _lastLine = strLine;

@@ -372,7 +372,7 @@ namespace DMCIni
                         res = _prodSchlüssel.ValInWertebereich(Value.Value, strByte);
                         if (!res)
                         {
-                            strErr = string.Format("{0} (Text: '{1}' Wert: {2} nicht im Bereich)", args[1], Value.Value);
+                            strErr = string.Format("{0} (Text: '{1}' Wert: {2} nicht im Bereich)", args[1], _o.strText, Value.Value);
                         }
                     }
                     else
@@ -411,9 +411,11 @@ namespace DMCIni
                         res = _prodSchlüssel.ValInWertebereich(Value.Value, strByte);
                         if (res)
                         {
-                            strErr = string.Format("{0} (Text: '{1}' Wert: {2} nicht im Bereich)", args[1], Value.Value);
+                            strErr = string.Format("{0} (Text: '{1}' Wert: {2} nicht im Bereich)", args[1], _o.strText, Value.Value);
                             res = false;
                         }
+                        else
+                            res = true;
                     }
                     else
                     {

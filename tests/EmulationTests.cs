@@ -1,0 +1,50 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Windows.Forms;
+using DMCConfig;
+using DMCIni;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Bralavio.Tests
+{
+    public class EmulationTests
+    {
+        static string Tippen(DataMatrixIni ini, string hex)
+        {
+            using (Form f = new Form())
+            {
+                TextBox tb = new TextBox();
+                f.Controls.Add(tb);
+                f.Show();
+                Stopwatch sw = Stopwatch.StartNew();
+                while (!tb.Focused && sw.ElapsedMilliseconds < 5000)
+                {
+                    f.Activate();
+                    tb.Focus();
+                    Application.DoEvents();
+                }
+                Config cfg = new Config();
+                cfg.Default();
+                cfg.Emulation.State = "AUS";
+                cfg.Emulation.Suffix = "88";
+                List<string> output = null;
+                ini.Analyse(ref output, DataMatrixIniTests.Hex(hex), cfg, false, true);
+                sw.Restart();
+                while (!tb.Text.EndsWith("X") && sw.ElapsedMilliseconds < 5000)
+                    Application.DoEvents();
+                return tb.Text;
+            }
+        }
+
+        [Fact]
+        public void TrackingCodeOrPlainTextIsTyped()
+        {
+            DataMatrixIni ini = DataMatrixIniTests.Ini("DataMatrix.ini");
+            Assert.Equal("AB CX", Tippen(ini, "41 42 00 43"));
+            Assert.Equal("123456789ABCX", Tippen(ini, DataMatrixIniTests.Beispiel));
+        }
+    }
+}
