@@ -11,16 +11,22 @@ namespace Bralavio.Tests
     public class FrmMainTests
     {
         /// <summary>
-        /// Runs the main window in a new working folder holding the shipped DataMatrix.ini.
+        /// Runs the action in a new working folder holding the shipped DataMatrix.ini.
         /// </summary>
-        internal static void MitHauptfenster(Action<string> vorbereiten, Action<frmMain, string> prüfen)
+        internal static void InArbeitsordner(Action<string> action)
         {
             string dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
             Directory.CreateDirectory(dir);
             File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "DataMatrix.ini"), Path.Combine(dir, "DataMatrix.ini"));
             string old = Environment.CurrentDirectory;
             Environment.CurrentDirectory = dir;
-            try
+            try { action(dir); }
+            finally { Environment.CurrentDirectory = old; }
+        }
+
+        internal static void MitHauptfenster(Action<string> vorbereiten, Action<frmMain, string> prüfen)
+        {
+            InArbeitsordner(dir =>
             {
                 vorbereiten(dir);
                 using (frmMain frm = new frmMain())
@@ -30,11 +36,7 @@ namespace Bralavio.Tests
                     try { prüfen(frm, dir); }
                     finally { frm.Close(); }
                 }
-            }
-            finally
-            {
-                Environment.CurrentDirectory = old;
-            }
+            });
         }
 
         internal static T Control<T>(Form frm, string name) where T : Control => (T)frm.Controls.Find(name, true)[0];
