@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Windows.Forms;
@@ -12,7 +11,23 @@ namespace Bralavio.Tests
 {
     public class EmulationTests
     {
-        static string Tippen(DataMatrixIni ini, string hex)
+        static string Tippen(TextBox tb, DataMatrixIni ini, string hex)
+        {
+            tb.Text = "";
+            Config cfg = new Config();
+            cfg.Default();
+            cfg.Emulation.State = "AUS";
+            cfg.Emulation.Suffix = "88";
+            List<string> output = null;
+            ini.Analyse(ref output, DataMatrixIniTests.Hex(hex), cfg, false, true);
+            Stopwatch sw = Stopwatch.StartNew();
+            while (!tb.Text.EndsWith("X") && sw.ElapsedMilliseconds < 5000)
+                Application.DoEvents();
+            return tb.Text;
+        }
+
+        [Fact]
+        public void TrackingCodeOrPlainTextIsTyped()
         {
             using (Form f = new Form())
             {
@@ -26,25 +41,10 @@ namespace Bralavio.Tests
                     tb.Focus();
                     Application.DoEvents();
                 }
-                Config cfg = new Config();
-                cfg.Default();
-                cfg.Emulation.State = "AUS";
-                cfg.Emulation.Suffix = "88";
-                List<string> output = null;
-                ini.Analyse(ref output, DataMatrixIniTests.Hex(hex), cfg, false, true);
-                sw.Restart();
-                while (!tb.Text.EndsWith("X") && sw.ElapsedMilliseconds < 5000)
-                    Application.DoEvents();
-                return tb.Text;
+                DataMatrixIni ini = DataMatrixIniTests.Ini("DataMatrix.ini");
+                Assert.Equal("AB CX", Tippen(tb, ini, "41 42 00 43"));
+                Assert.Equal("123456789ABCX", Tippen(tb, ini, DataMatrixIniTests.Beispiel));
             }
-        }
-
-        [Fact]
-        public void TrackingCodeOrPlainTextIsTyped()
-        {
-            DataMatrixIni ini = DataMatrixIniTests.Ini("DataMatrix.ini");
-            Assert.Equal("AB CX", Tippen(ini, "41 42 00 43"));
-            Assert.Equal("123456789ABCX", Tippen(ini, DataMatrixIniTests.Beispiel));
         }
     }
 }

@@ -136,13 +136,13 @@ namespace DMCSnapi
                 xml.LoadXml(strXml);
                 // An empty scanner ID becomes 0, not the -1 that Clear sets, so -1 means the tag
                 // was missing or parsing stopped earlier.
-                scannerID = !string.IsNullOrEmpty(xml.DocumentElement.GetElementsByTagName(".SCANNERID").Item(0).InnerText.ToString()) ? Convert.ToInt32(xml.DocumentElement.GetElementsByTagName(".SCANNERID").Item(0).InnerText.ToString()) : 0;
-                modelnumber = xml.DocumentElement.GetElementsByTagName(".MODELNO").Item(0).InnerText;
-                serialnumber = xml.DocumentElement.GetElementsByTagName(".SERIALNO").Item(0).InnerText;
-                GUID = xml.DocumentElement.GetElementsByTagName(".GUID").Item(0).InnerText;
-                datatype = !string.IsNullOrEmpty(xml.DocumentElement.GetElementsByTagName(".DATATYPE").Item(0).InnerText.ToString()) ? Convert.ToInt32(xml.DocumentElement.GetElementsByTagName(".DATATYPE").Item(0).InnerText.ToString()) : 0;
-                datalabel = xml.DocumentElement.GetElementsByTagName(".DATALABEL").Item(0).InnerText;
-                rawdata = xml.DocumentElement.GetElementsByTagName(".RAWDATA").Item(0).InnerText;
+                scannerID = !string.IsNullOrEmpty(xml.DocumentElement.GetElementsByTagName("scannerID").Item(0).InnerText.ToString()) ? Convert.ToInt32(xml.DocumentElement.GetElementsByTagName("scannerID").Item(0).InnerText.ToString()) : 0;
+                modelnumber = xml.DocumentElement.GetElementsByTagName("modelnumber").Item(0).InnerText;
+                serialnumber = xml.DocumentElement.GetElementsByTagName("serialnumber").Item(0).InnerText;
+                GUID = xml.DocumentElement.GetElementsByTagName("GUID").Item(0).InnerText;
+                datatype = !string.IsNullOrEmpty(xml.DocumentElement.GetElementsByTagName("datatype").Item(0).InnerText.ToString()) ? Convert.ToInt32(xml.DocumentElement.GetElementsByTagName("datatype").Item(0).InnerText.ToString()) : 0;
+                datalabel = xml.DocumentElement.GetElementsByTagName("datalabel").Item(0).InnerText;
+                rawdata = xml.DocumentElement.GetElementsByTagName("rawdata").Item(0).InnerText;
                 aryDataLabel = GetBytes(datalabel);
                 aryRawData = GetBytes(rawdata);
 
