@@ -27,7 +27,8 @@ namespace CalriZa
                 AppFiles = Directory.GetFiles(RelativeSearchPath, "*.*.resources.dll"); // Beispiel Bralavio.de.resources.dll
                 for (int i = 0; i < AppFiles.Length; i++)
                 {
-                    string[] splitFileName = AppFiles[i].Split(new char[] { '.' });
+                    // Only the file name is split, e.g. "Bralavio.de.resources" into three parts.
+                    string[] splitFileName = Path.GetFileNameWithoutExtension(AppFiles[i]).Split(new char[] { '.' });
                     if ((splitFileName.Length == 3) && (Path.GetFileNameWithoutExtension(AppFiles[i]).StartsWith(exeWithoutPath)))
                     {
                         // The second dot-separated part is taken as the culture name, as in "de".

@@ -87,7 +87,7 @@ namespace DMCPorts
                     int nPos = strPort.IndexOf(": ");
                     if(nPos >=0)
                     {
-                        strPort = strPort.Substring(nPos + 3).Trim();
+                        strPort = strPort.Substring(nPos + 2).Trim();
                     }
                     strRes = strPort;
                 }
