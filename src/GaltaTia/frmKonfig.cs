@@ -15,7 +15,6 @@ namespace GaltaTia
       none
     }
 
-    public MODE_CFG _mode;
     public DMCPorts.PortList _dmcPorts;
     public DMCDevice.DeviceList _dmcDevice;
     public DMCConfig.Config _dmcConfig;
@@ -37,7 +36,6 @@ namespace GaltaTia
 
     public frmKonfig(MODE_CFG mode)
     {
-      _mode = mode;
       _x = -1;
       _y = -1;
       InitializeComponent();
