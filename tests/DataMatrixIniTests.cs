@@ -53,7 +53,8 @@ namespace Bralavio.Tests
                 "Kennung  : DPDHL", "Version  : 2", "Art  : 1 = Marke", "Zahl  : 42", "Zahl6  : 000042",
                 "Betrag  : 12,34", "Datum  : " + new DateTime(2025, 12, 11).ToShortDateString(), "Hex  : AB CD",
                 "StrHex  : 0102", "Produkt  : 105", "Sub  : 1", "SubZahl  : 7", "Verbunden  : ABC",
-                "EKP  : 0,1234567846", "Name  : Musterfrau", "Corridor  : 44-5044-484C-DD-ABCD-0105" }, output);
+                "EKP  : 0,1234567846", "Name  : Musterfrau", "Corridor  : 44-5044-484C-DD-ABCD-0105",
+                "Ende  : 44-5044-484C-26-6726-1757" }, output);
         }
 
         [Fact]

@@ -14,7 +14,7 @@ namespace Bralavio.Tests
             r.data.Add(new objInt { Line = "b=9" });
             ini.Regeln.Add(r);
             objSteuerbyte sb = new objSteuerbyte { Id = "PA" };
-            sb.data.Add(new objInt { Line = "PREMIUMADRESS=10-20" });
+            sb.data.Add(new objInt { Line = "PREMIUMADRESS=10-20;" });
             sb.data.Add(new objInt { Line = "NICHTPREMIUMADRESS=10-20" });
             ini.Steuerbyte.Add(sb);
             chkRegeln regeln = new chkRegeln(null, ini, new byte[0], new List<objLine>());
@@ -58,6 +58,7 @@ namespace Bralavio.Tests
         {
             Assert.Equal("", Check("Premiumadress?Keine", 15));
             Assert.Equal("Keine (Text: 'T' Wert: 7 nicht im Bereich)", Check("Premiumadress?Keine", 7));
+            Assert.Equal("Keine (Text: 'T' Wert: 0 nicht im Bereich)", Check("Premiumadress?Keine", 0));
             Assert.Equal("", Check("NichtPremiumadress?Doch", 7));
             Assert.Equal("Doch (Text: 'T' Wert: 15 nicht im Bereich)", Check("NichtPremiumadress?Doch", 15));
         }

@@ -99,7 +99,7 @@ namespace DMCIni
             }
             catch (Exception e)
             {
-                AddTrace("Error in INI Read: ", e.Message);
+                AddTrace("Error in INI Read: {0}", e.Message);
             }
 
             return RetVal;
@@ -206,6 +206,7 @@ namespace DMCIni
                         {
                             ErrSegment = z;
                             AddTrace("UNKNOWN OBJECT: {0}", ErrSegment);
+                            o = null;
                         }
                         break;
                 }
@@ -226,8 +227,8 @@ namespace DMCIni
 
 
         /// <summary>
-        /// The object must not be null; a data line that comes before any section throws, and Read
-        /// catches that and returns false.
+        /// The object must not be null; a data line that comes before any section, or under an unknown
+        /// one, throws, and Read catches that and returns false.
         /// </summary>
         void Adddata2Obj(ref object o, string oData)
         {

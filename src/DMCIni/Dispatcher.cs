@@ -615,7 +615,7 @@ namespace DMCIni
                             //es darf nur ein concat sein
                             List<objConcat> oc = _iniObj.Concats.Where(c => c.Id.StartsWith(o.strType)).ToList();
                             
-                            if (oc != null)
+                            if (oc.Count() > 0)
                             {
                                 if (oc.Count() == 1)
                                 {
@@ -902,7 +902,7 @@ namespace DMCIni
             {
                 //Länge in einer Variablen abgelegt
                 //zuerst in den bereits bearbeiteten Lines suchen
-                objLine objL = objLines.Where(c => c.strType == o.strLänge).FirstOrDefault();
+                objLine objL = objLines?.Where(c => c.strType == o.strLänge).FirstOrDefault();
                 if (objL != null)
                 {
                      // lWert must be set on the referenced line. If it is null, Value throws, and
@@ -1088,7 +1088,7 @@ namespace DMCIni
                     }
                     else
                     {
-                        o.strLastErr = string.Format("Line {0} invalider Corridorcode {1} erkannt", o.Line, strResult);
+                        o.strLastErr = string.Format("Line {0} invalider Corridorcode {1} erkannt", o.Line, strUsdData);
                         AddTrace("Error: " + o.strLastErr);
                     }
                 }
@@ -1428,7 +1428,7 @@ namespace DMCIni
                             case 2:
                                 long iStart = ParseInt(vPart[0]);
                                 long iLength = ParseInt(vPart[1]);
-                                if ((iStart + iLength) < dmcLen)
+                                if ((iStart + iLength) <= dmcLen)
                                 {
                                     strErgebnis += strDec.Substring((int)iStart, (int)iLength);
                                 }

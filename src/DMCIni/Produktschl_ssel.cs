@@ -83,8 +83,8 @@ namespace DMCIni
                     else
                     {
                         long lWert0 = -1;
-                        long.TryParse(strBereich0.Trim(), out lWert0);
-                        if (lWert == lWert0)
+                        // An empty or unreadable entry, as after a trailing ';', matches nothing.
+                        if (long.TryParse(strBereich0.Trim(), out lWert0) && lWert == lWert0)
                         { bRes = true; break; }
                     }
                 }
