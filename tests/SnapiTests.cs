@@ -71,6 +71,17 @@ namespace Bralavio.Tests
             Assert.Equal(code, decoded.RawData);
             Assert.Equal(SsiImageTypes.Bmp, image.ImgType);
             Assert.Equal(new byte[] { 0xAA, 0xBB }, image.ImgData);
+
+            // Without a decode handler the images still come through, in both layouts.
+            dc = new DocCapMessage();
+            dc.DocCapImage += (s, e) => image = e;
+            image = null;
+            Assert.True(dc.ParseMessage(new UnknownBulkEventArg(msg)));
+            Assert.Equal(new byte[] { 0xAA, 0xBB }, image.ImgData);
+            image = null;
+            byte[] alt = { 2, 0, 0, 3, 0, 0x41, 0x42, 0, 0, 9, (byte)'i', 3, 0, 0, 0, 0, 2, 0xAA, 0xBB };
+            Assert.True(dc.ParseMessage(new DecodeData((DecodeData.CodeTypes)0x98, alt)));
+            Assert.Equal(new byte[] { 0xAA, 0xBB }, image.ImgData);
         }
 
         [Fact]

@@ -1050,17 +1050,15 @@ namespace CoreScanner
 		}
 
 		/// <summary>
-		/// Dispose runs the finalizer logic once. It then suppresses finalization so the same
-		/// cleanup does not run a second time on the finalizer thread.
+		/// Dispose runs the cleanup once: the sinks are unadvised and the connection point released.
+		/// It then suppresses finalization of the provider.
 		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void Dispose()
 		{
-			// Finalize is declared in another part of this partial class. It is called directly
-			// here so Dispose and finalization share one cleanup path.
+			// Finalize is a plain cleanup method in another part of this partial class, since C#
+			// lets no destructor be called directly.
 			Finalize();
-			// This must follow the cleanup. If it were skipped, the finalizer would later repeat
-			// work already done.
 			GC.SuppressFinalize(this);
 		}
 	}

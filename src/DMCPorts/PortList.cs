@@ -63,7 +63,8 @@ namespace DMCPorts
                 using (var searcher = new ManagementObjectSearcher("SELECT * FROM Win32_USBControllerDevice"))
                 {
                     var usbDevices = searcher.Get().Cast<ManagementBaseObject>().ToList();
-                    snapiList = usbDevices.Select(p => p["DeviceID"].ToString()).ToList();
+                    // Each association names the USB device by its path in Dependent; DeviceID is read there.
+                    snapiList = usbDevices.Select(p => new ManagementObject(p["Dependent"].ToString())["DeviceID"].ToString()).ToList();
                 }
             }
             catch (Exception ex)

@@ -191,14 +191,17 @@ namespace DMCSerialPorts
                 // zwei letzte Zeichen <CR> oder <LF> löschen
                 if (count > 2)
                 {
-                    // Only the last two positions are checked, and only when more than two bytes
-                    // arrived. Example: "ABC" followed by CR LF gives count 5, which becomes 3.
+                    // Only CR and LF at the end, in the last two positions, are cut, and only when
+                    // more than two bytes arrived. Example: "ABC" followed by CR LF gives count 5,
+                    // which becomes 3.
                     // Two or fewer bytes are passed on unchanged.
                     for (int k = count - 2, i = count - 1; i >= k; i--)
                     {
                         byte b = buffer[i];
                         if (b == (byte)Global.CRLF.LF || b == (byte)Global.CRLF.CR)
                             count--;
+                        else
+                            break;
                     }
                 }
 

@@ -231,7 +231,8 @@ namespace DMCSnapi
                 Array.Copy(rawData, 5, docTag, 0, dataLen - 1);
 
                 DecodeData dd = new DecodeData((DecodeData.CodeTypes)rawData[0], docTag);
-                this.DocCapDecode(this, dd);
+                if (DocCapDecode != null)
+                    this.DocCapDecode(this, dd);
             }
             catch
             {
@@ -287,7 +288,8 @@ namespace DMCSnapi
                         byte[] message = new byte[e.getDataLength() - 1];
                         Array.Copy(rawData, e.getDataIndex() + 1, message, 0, e.getDataLength() - 1);
                         DecodeData dd = new DecodeData((DecodeData.CodeTypes)rawData[e.getDataIndex()], message);
-                        this.DocCapDecode(this, dd);
+                        if (DocCapDecode != null)
+                            this.DocCapDecode(this, dd);
                     }
                     else   // SSI file type
                     {
