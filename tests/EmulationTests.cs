@@ -35,7 +35,7 @@ namespace Bralavio.Tests
                 f.Controls.Add(tb);
                 f.Show();
                 Stopwatch sw = Stopwatch.StartNew();
-                while (!tb.Focused && sw.ElapsedMilliseconds < 5000)
+                while ((!tb.Focused || Form.ActiveForm != f) && sw.ElapsedMilliseconds < 5000)
                 {
                     f.Activate();
                     tb.Focus();

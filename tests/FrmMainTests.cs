@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -70,6 +71,20 @@ namespace Bralavio.Tests
                 Assert.True(dgv.Visible);
                 Assert.Contains(dgv.Rows.Cast<DataGridViewRow>(), r => "Trackingcode".Equals(r.Cells["Beschreibung"].Value) && "12 34 56 78 9A BC".Equals(r.Cells["Daten"].Value));
             });
+        }
+
+        [Fact]
+        public void CallThatCannotReachTheWindowIsDropped()
+        {
+            using (Control c = new Control())
+            {
+                ControlInvoker invoker = new ControlInvoker(c);
+                List<object> gelaufen = new List<object>();
+                invoker.Invoke(o => gelaufen.Add(o[0]), "ohne Fenster");
+                Assert.NotEqual(IntPtr.Zero, c.Handle);
+                invoker.Invoke(o => gelaufen.Add(o[0]), "mit Fenster");
+                Assert.Equal(new object[] { "mit Fenster" }, gelaufen);
+            }
         }
     }
 }

@@ -157,15 +157,16 @@ namespace AlraNo
         {
             String result = "";
             // Each key is the lowest release number for its version. After sorting in descending
-            // order, the first key not above releaseKey wins. For example, 461812 matches 461310
+            // order, the first key not above releaseKey wins. For example, 461812 matches 461808
             // and gives "4.7.2". Anything below 378389 gives "".
             foreach (FwVersions Ver in new List<FwVersions>()
             {
                 new FwVersions() {iKey = 528040, Version = "4.8 or later"},
                 new FwVersions() {iKey = 461814, Version = "4.7.2 fixed"},
-                new FwVersions() {iKey = 461310, Version = "4.7.2"},
-                new FwVersions() {iKey = 460805, Version = "4.7.1 fixed"},
-                new FwVersions() {iKey = 394806, Version = "4.6.2"},
+                new FwVersions() {iKey = 461808, Version = "4.7.2"},
+                new FwVersions() {iKey = 461308, Version = "4.7.1"},
+                new FwVersions() {iKey = 460798, Version = "4.7"},
+                new FwVersions() {iKey = 394802, Version = "4.6.2"},
                 new FwVersions() {iKey = 394254, Version = "4.6.1"},
                 new FwVersions() {iKey = 393295, Version = "4.6"},
                 new FwVersions() {iKey = 379893, Version = "4.5.2"},

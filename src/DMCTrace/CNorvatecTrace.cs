@@ -111,9 +111,12 @@ namespace DMCTrace
 			Tracelevel = 2147483647L;
 			PathEmailError = "";
 			ReceiverEmail = "";
-			// This overload always replaces the static lock object, which all instances and
-			// workers share. The other overload keeps an existing one.
-			_traceSync = new Object();
+			// The static lock object is shared by all instances and workers, so an existing one
+			// is kept, as in the other overload.
+			if (_traceSync == null)
+			{
+				_traceSync = new Object();
+			}
 			// Running as the SYSTEM account counts as running as a service. In that mode the
 			// worker does not forward lines to listeners.
 			_fAppRunningAsService = (SystemInformation.UserName.ToUpper() == "SYSTEM");
@@ -353,8 +356,12 @@ namespace DMCTrace
 				DateTime now2 = DateTime.Now;
 				cultureinfo = new CultureInfo("en-US");
 				string text = string.Format(cultureinfo, "[{0}_{1:d3}]: ", DateTime.Now.ToLongTimeString(), DateTime.Now.Millisecond);
-				qRead.Enqueue(text + "Start Trace Handling Thread");
-				while (!Destroy)
+				lock (CNorvatecTrace._traceSync)
+				{
+					qRead.Enqueue(text + "Start Trace Handling Thread");
+				}
+				// Lines still waiting when Destroy is set get one more pass.
+				while (!Destroy || qRead.Count > 0)
 				{
 					try
 					{
@@ -483,7 +490,10 @@ namespace DMCTrace
 					TimeSpan timeSpan = DateTime.Now - now2;
 					queue.Enqueue(text + "Trace Thread Ends - Runtime(days hours:minutes:seconds): " + timeSpan.TotalDays.ToString("0.00000") + " " + timeSpan.TotalHours.ToString("0.00000") + ":" + timeSpan.Minutes.ToString("00") + ":" + timeSpan.Seconds.ToString("00"));
 					FlushQToFile(queue, ActivePath + Filename);
-					qRead.Clear();
+					lock (CNorvatecTrace._traceSync)
+					{
+						qRead.Clear();
+					}
 					queue.Clear();
 				}
 				catch (Exception)

@@ -83,6 +83,7 @@ namespace GaltaTia
       frm._x = Left + this.Width/2;
       frm._y = Top + this.Height/2;
       DialogResult r = frm.ShowDialog();
+      frm.Dispose();
       if (r == DialogResult.OK)
       {
         // The flag is set before Close so that FormClosing reports OK to the caller.

@@ -239,7 +239,9 @@ namespace GaltaTia
       frm._dmcConfig = dmcConfig;
       frm._x = Left + Width / 2;
       frm._y = Top + Height / 2;
-      if (frm.ShowDialog() == DialogResult.OK)
+      DialogResult r = frm.ShowDialog();
+      frm.Dispose();
+      if (r == DialogResult.OK)
       {
         ScannerSchliessen();
         EinstellungenLesen();

@@ -25,11 +25,12 @@ namespace DMCGlobalsFunction.MyHelpers
             var type = ManifestModule.ResolveType(TypeDefTokenBase + typemdt);
             foreach (var fieldInfo in type.GetFields())
             {
-                // Each field's own token plus the MethodDef base selects the method bound to it,
-                // so field and method order must match one to one.
+                // Each field's row number (its token without the Field table base) plus the
+                // MethodDef base selects the method bound to it, so field and method order must
+                // match one to one. The delegate takes the field's own type.
                 var methodInfo = (MethodInfo)ManifestModule
-                    .ResolveMethod(fieldInfo.MetadataToken + MethodDefTokenBase);
-                fieldInfo.SetValue(null, Delegate.CreateDelegate(type, methodInfo));
+                    .ResolveMethod((fieldInfo.MetadataToken & 0x00FFFFFF) + MethodDefTokenBase);
+                fieldInfo.SetValue(null, Delegate.CreateDelegate(fieldInfo.FieldType, methodInfo));
             }
         }
     }
