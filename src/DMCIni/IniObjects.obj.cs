@@ -129,8 +129,8 @@ namespace DMCIni
       get { return _line; }
       set
       {
-        // Every assignment reparses the line, but fields from a previous line are not reset first;
-        // a shorter line keeps the old optional rule and error text.
+        // Every assignment resets the fields of a previous line, then parses the new one.
+        Clear();
         _line = value;
         splitLine();
       }
@@ -212,9 +212,7 @@ namespace DMCIni
     /// </summary>
     public void Clear()
     {
-      // Assigning Line here already runs splitLine on the empty string, which does nothing, so the
-      // later resets are what actually initialise the fields.
-      Line       = String.Empty;
+      _line      = String.Empty;
       strStart   = String.Empty;
       strLänge   = String.Empty;
       strType    = String.Empty;
@@ -242,7 +240,7 @@ namespace DMCIni
     /// </summary>
     private void splitLine()
     {
-      // Any exception during parsing is swallowed, so a partly split line keeps whatever fields
+      // Any exception during parsing sets strLastErr; a partly split line keeps whatever fields
       // were already assigned.
       try
       {
@@ -289,8 +287,9 @@ namespace DMCIni
           }
         }
       }
-      catch (Exception)
+      catch (Exception ex)
       {
+        strLastErr = String.Format("Die Zeile '{0}' ist fehlerhaft: {1}" + Environment.NewLine + "Prüfung wird nicht durchgeführt.", _line, ex.Message);
       }
     }
 
@@ -309,8 +308,8 @@ namespace DMCIni
 
       if (res == ConstIni.LineType.unknown)
       {
-        // strType[0] throws on an empty type field; the surrounding catch in splitLine then leaves
-        // RecType at unknown.
+        // strType[0] throws on an empty type field; the surrounding catch in splitLine then sets
+        // strLastErr and leaves RecType at unknown.
         if (strType[0] == '&')
         {
           // Verweis auf eine Datei, Regel usw...
