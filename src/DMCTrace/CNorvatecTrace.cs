@@ -442,10 +442,9 @@ namespace DMCTrace
 									continue;
 								}
 								StringBuilder stringBuilder = new StringBuilder();
-								byte[] bytes = GetBytes(text3);
-								foreach (byte b in bytes)
+								foreach (char b in text3)
 								{
-									// Bytes below 20 are written as "#$" plus two hex digits, so a
+									// Chars below 20 are written as "#$" plus two hex digits, so a
 									// tab (9) becomes "#$09".
 									if (b < 20)
 									{
@@ -453,7 +452,7 @@ namespace DMCTrace
 									}
 									else
 									{
-										stringBuilder.Append((char)b);
+										stringBuilder.Append(b);
 									}
 								}
 								text3 = stringBuilder.ToString();
@@ -478,8 +477,10 @@ namespace DMCTrace
 							GC.Collect();
 						}
 					}
-					catch (Exception)
+					catch (Exception ex)
 					{
+						// A file that cannot be opened keeps its lines queued for the next flush.
+						WriteErr2File(ex.Message, ActivePath + Filename);
 					}
 				}
 				// After Destroy is set, the remaining lines and a runtime summary are flushed
