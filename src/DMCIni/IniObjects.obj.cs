@@ -107,8 +107,7 @@ namespace DMCIni
     /// <param name="line">Eine Zeile der INI-Datei.</param>
     public objLine(String line)
     {
-      // Clear must run first so the fields have defaults before the setter splits the given line.
-      Clear();
+      // The setter clears the fields before it splits the given line.
       Line = line;
     }
 
