@@ -12,25 +12,4 @@ namespace CoreScanner
 	public interface CCoreScanner : ICoreScanner, _ICoreScannerEvents_Event
 	{
 	}
-
-	/// <summary>
-	/// Events of _ICoreScannerEvents as .NET events; the runtime serves them through
-	/// _ICoreScannerEvents_EventProvider.
-	/// </summary>
-	[ComEventInterface(typeof(_ICoreScannerEvents), typeof(_ICoreScannerEvents_EventProvider))]
-	[ComVisible(false)]
-	[TypeLibType(TypeLibTypeFlags.FHidden)]
-	public interface _ICoreScannerEvents_Event
-	{
-		event _ICoreScannerEvents_ImageEventEventHandler ImageEvent;
-		event _ICoreScannerEvents_VideoEventEventHandler VideoEvent;
-		event _ICoreScannerEvents_BarcodeEventEventHandler BarcodeEvent;
-		event _ICoreScannerEvents_PNPEventEventHandler PNPEvent;
-		event _ICoreScannerEvents_CommandResponseEventEventHandler CommandResponseEvent;
-		event _ICoreScannerEvents_ScanRMDEventEventHandler ScanRMDEvent;
-		event _ICoreScannerEvents_IOEventEventHandler IOEvent;
-		event _ICoreScannerEvents_ScannerNotificationEventEventHandler ScannerNotificationEvent;
-		event _ICoreScannerEvents_BinaryDataEventEventHandler BinaryDataEvent;
-		event _ICoreScannerEvents_ParameterBarcodeEventHandler ParameterBarcode;
-	}
 }

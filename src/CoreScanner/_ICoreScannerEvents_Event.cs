@@ -6,6 +6,27 @@ namespace CoreScanner
 	using System.Runtime.InteropServices;
 
 	/// <summary>
+	/// Events of _ICoreScannerEvents as .NET events; the runtime serves them through
+	/// _ICoreScannerEvents_EventProvider.
+	/// </summary>
+	[ComEventInterface(typeof(_ICoreScannerEvents), typeof(_ICoreScannerEvents_EventProvider))]
+	[ComVisible(false)]
+	[TypeLibType(TypeLibTypeFlags.FHidden)]
+	public interface _ICoreScannerEvents_Event
+	{
+		event _ICoreScannerEvents_ImageEventEventHandler ImageEvent;
+		event _ICoreScannerEvents_VideoEventEventHandler VideoEvent;
+		event _ICoreScannerEvents_BarcodeEventEventHandler BarcodeEvent;
+		event _ICoreScannerEvents_PNPEventEventHandler PNPEvent;
+		event _ICoreScannerEvents_CommandResponseEventEventHandler CommandResponseEvent;
+		event _ICoreScannerEvents_ScanRMDEventEventHandler ScanRMDEvent;
+		event _ICoreScannerEvents_IOEventEventHandler IOEvent;
+		event _ICoreScannerEvents_ScannerNotificationEventEventHandler ScannerNotificationEvent;
+		event _ICoreScannerEvents_BinaryDataEventEventHandler BinaryDataEvent;
+		event _ICoreScannerEvents_ParameterBarcodeEventHandler ParameterBarcode;
+	}
+
+	/// <summary>
 	/// This is the COM sink object handed to Advise. The event source calls these methods, and each
 	/// call is passed on to at most one managed delegate.
 	/// </summary>
