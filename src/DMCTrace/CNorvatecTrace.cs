@@ -57,8 +57,8 @@ namespace DMCTrace
 				do
 				{
 					comparand = doListTraceEvent;
-					DoListTraceEvent value2 = (DoListTraceEvent)Delegate.Combine(comparand, value);
-					doListTraceEvent = Interlocked.CompareExchange(ref ListTraceEvent, value2, comparand);
+					DoListTraceEvent updated = (DoListTraceEvent)Delegate.Combine(comparand, value);
+					doListTraceEvent = Interlocked.CompareExchange(ref ListTraceEvent, updated, comparand);
 				}
 				while (doListTraceEvent != comparand);
 			}
@@ -69,8 +69,8 @@ namespace DMCTrace
 				do
 				{
 					comparand = doListTraceEvent;
-					DoListTraceEvent value2 = (DoListTraceEvent)Delegate.Remove(comparand, value);
-					doListTraceEvent = Interlocked.CompareExchange(ref ListTraceEvent, value2, comparand);
+					DoListTraceEvent updated = (DoListTraceEvent)Delegate.Remove(comparand, value);
+					doListTraceEvent = Interlocked.CompareExchange(ref ListTraceEvent, updated, comparand);
 				}
 				while (doListTraceEvent != comparand);
 			}
@@ -85,8 +85,8 @@ namespace DMCTrace
 				do
 				{
 					comparand = doMailEvent;
-					DoMailEvent value2 = (DoMailEvent)Delegate.Combine(comparand, value);
-					doMailEvent = Interlocked.CompareExchange(ref MailEvent, value2, comparand);
+					DoMailEvent updated = (DoMailEvent)Delegate.Combine(comparand, value);
+					doMailEvent = Interlocked.CompareExchange(ref MailEvent, updated, comparand);
 				}
 				while (doMailEvent != comparand);
 			}
@@ -97,8 +97,8 @@ namespace DMCTrace
 				do
 				{
 					comparand = doMailEvent;
-					DoMailEvent value2 = (DoMailEvent)Delegate.Remove(comparand, value);
-					doMailEvent = Interlocked.CompareExchange(ref MailEvent, value2, comparand);
+					DoMailEvent updated = (DoMailEvent)Delegate.Remove(comparand, value);
+					doMailEvent = Interlocked.CompareExchange(ref MailEvent, updated, comparand);
 				}
 				while (doMailEvent != comparand);
 			}
@@ -108,7 +108,7 @@ namespace DMCTrace
 		{
 			_Version = "";
 			_Name = "";
-			Tracelevel = 2147483647L;
+			Tracelevel = int.MaxValue;
 			PathEmailError = "";
 			ReceiverEmail = "";
 			// The static lock object is shared by all instances and workers, so an existing one
@@ -131,7 +131,7 @@ namespace DMCTrace
 		{
 			_Version = "";
 			_Name = "";
-			Tracelevel = 2147483647L;
+			Tracelevel = int.MaxValue;
 			this.PathEmailError = "";
 			this.ReceiverEmail = "";
 			if (_traceSync == null)
@@ -160,11 +160,11 @@ namespace DMCTrace
 
 		public void Add(enuTraceLev Level, string Id, string Msg, string[] Files)
 		{
-			long num = (long)Level;
+			long levelValue = (long)Level;
 			// Level 0 always passes, even when inactive. Any other level passes only if every one
 			// of its bits is set in Tracelevel. For example, with Tracelevel 6 (binary 110), level
 			// 2 passes and level 3 is dropped.
-			if ((!_Activated || (num & Tracelevel) != num) && num != 0L)
+			if ((!_Activated || (levelValue & Tracelevel) != levelValue) && levelValue != 0L)
 			{
 				return;
 			}
@@ -173,64 +173,62 @@ namespace DMCTrace
 				StringBuilder stringBuilder = new StringBuilder();
 				stringBuilder.Append(string.Format(cultureinfo, "[{0}_{1:d3}]: ", DateTime.Now.ToLongTimeString(), DateTime.Now.Millisecond));
 				stringBuilder.Append("[" + Id.PadRight(8, '_') + "]: ");
-				stringBuilder.Append("[" + string.Format("lev_{0}", (long)num) + "]: ");
-				string text = stringBuilder.ToString();
+				stringBuilder.Append("[" + string.Format("lev_{0}", levelValue) + "]: ");
+				string prefix = stringBuilder.ToString();
 				// A mail is raised only for level 0, only when there is a subscriber, and never
 				// for Id "BRALAVIO" in any letter case. The mail carries the full message,
 				// before the 2500-char cut below.
-				if (num == 0L && (object)MailEvent != null && Id.ToUpper() != "BRALAVIO")
+				if (levelValue == 0L && MailEvent != null && Id.ToUpper() != "BRALAVIO")
 				{
-					StringBuilder stringBuilder2 = new StringBuilder();
-					stringBuilder2.Append("Bralavio Client Error ");
-					stringBuilder2.Append(SystemInformation.ComputerName);
-					stringBuilder2.Append(" ");
-					stringBuilder2.Append(DateTime.Now.ToString());
-					stringBuilder2.Append(":");
-					StringBuilder stringBuilder3 = new StringBuilder();
-					stringBuilder3.Append(text);
-					stringBuilder3.Append(Msg);
-					MailEvent(this, Id, stringBuilder2.ToString(), stringBuilder3.ToString(), Files);
+					StringBuilder subject = new StringBuilder();
+					subject.Append("Bralavio Client Error ");
+					subject.Append(SystemInformation.ComputerName);
+					subject.Append(" ");
+					subject.Append(DateTime.Now.ToString());
+					subject.Append(":");
+					StringBuilder body = new StringBuilder();
+					body.Append(prefix);
+					body.Append(Msg);
+					MailEvent(this, Id, subject.ToString(), body.ToString(), Files);
 				}
-				string text2;
+				string message;
 				// Long messages keep their first 2500 chars. A 3000-char message ends with
 				// "remaining (500) chars".
 				if (Msg.Length > 2500)
 				{
-					int num2 = Msg.Length - 2500;
-					text2 = Msg.Substring(0, 2500) + "  <<< showing only 2500 chars, remaining (" + num2.ToString() + ") chars not shown...";
+					int remaining = Msg.Length - 2500;
+					message = Msg.Substring(0, 2500) + "  <<< showing only 2500 chars, remaining (" + remaining.ToString() + ") chars not shown...";
 				}
 				else
 				{
-					text2 = Msg;
+					message = Msg;
 				}
 				// CR and LF each count as a separator, so "a\r\nb" splits into "a", "", "b". The
 				// empty pieces are skipped below.
 				char[] separator = "\r\n".ToCharArray();
-				string[] array = null;
-				array = text2.Split(separator);
-				if (array.Length > 1)
+				string[] lines = message.Split(separator);
+				if (lines.Length > 1)
 				{
-					string[] array2 = array;
-					foreach (string text3 in array2)
+					foreach (string line in lines)
 					{
-						if (text3.Length > 0)
+						if (line.Length > 0)
 						{
 							lock (_traceSync)
 							{
-								qWrite.Enqueue(text + text3);
+								qWrite.Enqueue(prefix + line);
 							}
 						}
 						// Only the first non-empty line gets the time/id/level prefix. Later lines
 						// get "=> ". The prefix changes even after an empty piece, so a leading
 						// newline leaves every line with "=> ".
-						text = "=> ";
+						prefix = "=> ";
 					}
 				}
 				else
 				{
 					lock (_traceSync)
 					{
-						qWrite.Enqueue(text + text2);
+						qWrite.Enqueue(prefix + message);
 					}
 				}
 			}
@@ -241,10 +239,10 @@ namespace DMCTrace
 
 		public void StartThread(Int64 Activate, Int64 MaxDays, string PathTrace, string Filename, Int64 Tracelevel)
 		{
-			string text = string.Format(cultureinfo, "[{0}_{1:d3}]: ", DateTime.Now.ToLongTimeString(), DateTime.Now.Millisecond);
-			if ((object)ListTraceEvent != null)
+			string timestamp = string.Format(cultureinfo, "[{0}_{1:d3}]: ", DateTime.Now.ToLongTimeString(), DateTime.Now.Millisecond);
+			if (ListTraceEvent != null)
 			{
-				ListTraceEvent(this, text + "Start Tracing Thread");
+				ListTraceEvent(this, timestamp + "Start Tracing Thread");
 			}
 			this.Tracelevel = Tracelevel;
 			CThreadTrace cThreadTrace = new CThreadTrace();
@@ -259,18 +257,18 @@ namespace DMCTrace
 			cThreadTrace.FireListTrace += ListTraceEvent;
 			objThread = cThreadTrace;
 			thread.Start();
-			text = string.Format(cultureinfo, "[{0}_{1:d3}]: ", DateTime.Now.ToLongTimeString(), DateTime.Now.Millisecond);
-			if ((object)ListTraceEvent != null)
+			timestamp = string.Format(cultureinfo, "[{0}_{1:d3}]: ", DateTime.Now.ToLongTimeString(), DateTime.Now.Millisecond);
+			if (ListTraceEvent != null)
 			{
-				ListTraceEvent(this, text + "Running Trace Thread");
+				ListTraceEvent(this, timestamp + "Running Trace Thread");
 			}
-			if ((object)ListTraceEvent != null && _fAppRunningAsService)
+			if (ListTraceEvent != null && _fAppRunningAsService)
 			{
-				ListTraceEvent(this, text + "TRACING AND DEBUGGING.");
-				ListTraceEvent(this, text + "Tracing info:");
-				ListTraceEvent(this, text + "----------------------");
-				ListTraceEvent(this, text + "Apppath: " + PathTrace);
-				ListTraceEvent(this, text + "----------------------");
+				ListTraceEvent(this, timestamp + "TRACING AND DEBUGGING.");
+				ListTraceEvent(this, timestamp + "Tracing info:");
+				ListTraceEvent(this, timestamp + "----------------------");
+				ListTraceEvent(this, timestamp + "Apppath: " + PathTrace);
+				ListTraceEvent(this, timestamp + "----------------------");
 			}
 		}
 
@@ -278,11 +276,11 @@ namespace DMCTrace
 		{
 			try
 			{
-				string[] array = Assembly.GetExecutingAssembly().FullName.Split(',');
+				string[] parts = Assembly.GetExecutingAssembly().FullName.Split(',');
 				// FullName has the form "Name, Version=x.y.z.w, Culture=..., PublicKeyToken=...".
 				// Index 1 holds the version.
-				_Version = array[1].Replace("Version=", "").Trim();
-				_Name = array[0] + " ";
+				_Version = parts[1].Replace("Version=", "").Trim();
+				_Name = parts[0] + " ";
 			}
 			catch
 			{
@@ -321,8 +319,8 @@ namespace DMCTrace
 					do
 					{
 						comparand = doListTraceEvent;
-						DoListTraceEvent value2 = (DoListTraceEvent)Delegate.Combine(comparand, value);
-						doListTraceEvent = Interlocked.CompareExchange(ref ListTraceEvent, value2, comparand);
+						DoListTraceEvent updated = (DoListTraceEvent)Delegate.Combine(comparand, value);
+						doListTraceEvent = Interlocked.CompareExchange(ref ListTraceEvent, updated, comparand);
 					}
 					while (doListTraceEvent != comparand);
 				}
@@ -333,8 +331,8 @@ namespace DMCTrace
 					do
 					{
 						comparand = doListTraceEvent;
-						DoListTraceEvent value2 = (DoListTraceEvent)Delegate.Remove(comparand, value);
-						doListTraceEvent = Interlocked.CompareExchange(ref ListTraceEvent, value2, comparand);
+						DoListTraceEvent updated = (DoListTraceEvent)Delegate.Remove(comparand, value);
+						doListTraceEvent = Interlocked.CompareExchange(ref ListTraceEvent, updated, comparand);
 					}
 					while (doListTraceEvent != comparand);
 				}
@@ -351,14 +349,14 @@ namespace DMCTrace
 
 			public void Execute()
 			{
-				Queue queue = new Queue();
-				DateTime now = DateTime.Now;
-				DateTime now2 = DateTime.Now;
+				Queue fileQueue = new Queue();
+				DateTime lastFlush = DateTime.Now;
+				DateTime started = DateTime.Now;
 				cultureinfo = new CultureInfo("en-US");
-				string text = string.Format(cultureinfo, "[{0}_{1:d3}]: ", DateTime.Now.ToLongTimeString(), DateTime.Now.Millisecond);
+				string timestamp = string.Format(cultureinfo, "[{0}_{1:d3}]: ", DateTime.Now.ToLongTimeString(), DateTime.Now.Millisecond);
 				lock (CNorvatecTrace._traceSync)
 				{
-					qRead.Enqueue(text + "Start Trace Handling Thread");
+					qRead.Enqueue(timestamp + "Start Trace Handling Thread");
 				}
 				// Lines still waiting when Destroy is set get one more pass.
 				while (!Destroy || qRead.Count > 0)
@@ -369,7 +367,7 @@ namespace DMCTrace
 						// day change create the day folder and run the cleanup.
 						if (tsLastFileCreate != DateTime.Today)
 						{
-							text = string.Format(cultureinfo, "[{0}_{1:d3}]: ", DateTime.Now.ToLongTimeString(), DateTime.Now.Millisecond);
+							timestamp = string.Format(cultureinfo, "[{0}_{1:d3}]: ", DateTime.Now.ToLongTimeString(), DateTime.Now.Millisecond);
 							tsLastFileCreate = DateTime.Today;
 							// The folder name is yyyy-MM-dd under PathTrace, with a trailing
 							// backslash so Filename can be appended directly.
@@ -382,14 +380,14 @@ namespace DMCTrace
 								}
 								lock (CNorvatecTrace._traceSync)
 								{
-									qRead.Enqueue(text + "Good: Activate Trace-file: " + ActivePath + Filename);
+									qRead.Enqueue(timestamp + "Good: Activate Trace-file: " + ActivePath + Filename);
 								}
 							}
 							catch (Exception ex)
 							{
 								lock (CNorvatecTrace._traceSync)
 								{
-									qRead.Enqueue(text + "ERROR - Unable to create Tracing Directory " + ActivePath + ex.Message + ex.StackTrace);
+									qRead.Enqueue(timestamp + "ERROR - Unable to create Tracing Directory " + ActivePath + ex.Message + ex.StackTrace);
 								}
 								// After a failed create, an empty ActivePath makes the file path
 								// just Filename, relative to the working directory.
@@ -404,24 +402,24 @@ namespace DMCTrace
 								if (MaxDays > 0)
 								{
 									string[] directories = Directory.GetDirectories(PathTrace, "20*");
-									foreach (string text2 in directories)
+									foreach (string directory in directories)
 									{
-										if ((DateTime.Now - Directory.GetCreationTime(text2)).Days >= MaxDays)
+										if ((DateTime.Now - Directory.GetCreationTime(directory)).Days >= MaxDays)
 										{
-											Directory.Delete(text2, recursive: true);
+											Directory.Delete(directory, recursive: true);
 											lock (CNorvatecTrace._traceSync)
 											{
-												qRead.Enqueue(text + "Info: Delete old Tracingdirectory: " + text2);
+												qRead.Enqueue(timestamp + "Info: Delete old Tracingdirectory: " + directory);
 											}
 										}
 									}
 								}
 							}
-							catch (Exception ex2)
+							catch (Exception ex)
 							{
 								lock (CNorvatecTrace._traceSync)
 								{
-									qRead.Enqueue(text + "ERROR - Unable to Cleanup old Tracingdirectories " + ex2.Message + ex2.StackTrace);
+									qRead.Enqueue(timestamp + "ERROR - Unable to Cleanup old Tracingdirectories " + ex.Message + ex.StackTrace);
 								}
 							}
 						}
@@ -431,49 +429,49 @@ namespace DMCTrace
 						{
 							while (qRead.Count > 0)
 							{
-								string text3;
+								string line;
 								lock (CNorvatecTrace._traceSync)
 								{
 									object obj = qRead.Dequeue();
-									text3 = ((obj != null) ? obj.ToString() : "");
+									line = ((obj != null) ? obj.ToString() : "");
 								}
-								if (text3.Length <= 0)
+								if (line.Length <= 0)
 								{
 									continue;
 								}
 								StringBuilder stringBuilder = new StringBuilder();
-								foreach (char b in text3)
+								foreach (char c in line)
 								{
 									// Chars below 20 are written as "#$" plus two hex digits, so a
 									// tab (9) becomes "#$09".
-									if (b < 20)
+									if (c < 20)
 									{
-										stringBuilder.Append(string.Format("#${0:x2}", b));
+										stringBuilder.Append(string.Format("#${0:x2}", c));
 									}
 									else
 									{
-										stringBuilder.Append(b);
+										stringBuilder.Append(c);
 									}
 								}
-								text3 = stringBuilder.ToString();
+								line = stringBuilder.ToString();
 								lock (CNorvatecTrace._traceSync)
 								{
-									queue.Enqueue(text3);
+									fileQueue.Enqueue(line);
 								}
-								if (!CNorvatecTrace._fAppRunningAsService && (Delegate)ListTraceEvent != null)
+								if (!CNorvatecTrace._fAppRunningAsService && ListTraceEvent != null)
 								{
-									ListTraceEvent(this, text3);
+									ListTraceEvent(this, line);
 								}
 							}
 						}
-						TimeSpan timeSpan = DateTime.Now - now;
+						TimeSpan sinceFlush = DateTime.Now - lastFlush;
 						// TimeSpan.Seconds is the 0–59 seconds part of the interval, not its
 						// total. A flush happens when that part is at least 5 or more than 1000
 						// lines are waiting.
-						if (queue.Count > 0 && (timeSpan.Seconds >= 5 || queue.Count > 1000))
+						if (fileQueue.Count > 0 && (sinceFlush.Seconds >= 5 || fileQueue.Count > 1000))
 						{
-							now = DateTime.Now;
-							FlushQToFile(queue, ActivePath + Filename);
+							lastFlush = DateTime.Now;
+							FlushQToFile(fileQueue, ActivePath + Filename);
 							GC.Collect();
 						}
 					}
@@ -487,15 +485,15 @@ namespace DMCTrace
 				// once. Then both queues are cleared.
 				try
 				{
-					text = string.Format(cultureinfo, "[{0}_{1:d3}]: ", DateTime.Now.ToLongTimeString(), DateTime.Now.Millisecond);
-					TimeSpan timeSpan = DateTime.Now - now2;
-					queue.Enqueue(text + "Trace Thread Ends - Runtime(days hours:minutes:seconds): " + timeSpan.TotalDays.ToString("0.00000") + " " + timeSpan.TotalHours.ToString("0.00000") + ":" + timeSpan.Minutes.ToString("00") + ":" + timeSpan.Seconds.ToString("00"));
-					FlushQToFile(queue, ActivePath + Filename);
+					timestamp = string.Format(cultureinfo, "[{0}_{1:d3}]: ", DateTime.Now.ToLongTimeString(), DateTime.Now.Millisecond);
+					TimeSpan runtime = DateTime.Now - started;
+					fileQueue.Enqueue(timestamp + "Trace Thread Ends - Runtime(days hours:minutes:seconds): " + runtime.TotalDays.ToString("0.00000") + " " + runtime.TotalHours.ToString("0.00000") + ":" + runtime.Minutes.ToString("00") + ":" + runtime.Seconds.ToString("00"));
+					FlushQToFile(fileQueue, ActivePath + Filename);
 					lock (CNorvatecTrace._traceSync)
 					{
 						qRead.Clear();
 					}
-					queue.Clear();
+					fileQueue.Clear();
 				}
 				catch (Exception)
 				{
@@ -504,17 +502,16 @@ namespace DMCTrace
 
 			public byte[] GetBytes(string DataIn)
 			{
-				int num = 0;
-				byte[] array = new byte[DataIn.Length];
-				string text = DataIn;
-				foreach (char value in text)
+				int i = 0;
+				byte[] bytes = new byte[DataIn.Length];
+				foreach (char c in DataIn)
 				{
 					// The cast keeps only the low 8 bits of each char. The array has exactly one
 					// byte per char.
-					array[num] = (byte)value;
-					num++;
+					bytes[i] = (byte)c;
+					i++;
 				}
-				return array;
+				return bytes;
 			}
 
 			/// <summary>
@@ -531,17 +528,17 @@ namespace DMCTrace
 						{
 							if (err != null)
 							{
-								string text = string.Format("{0}\t ERROR: {1}", DateTime.Now.ToLongTimeString(), err);
-								streamWriter.WriteLine(text);
-								if ((Delegate)ListTraceEvent != null)
+								string line = string.Format("{0}\t ERROR: {1}", DateTime.Now.ToLongTimeString(), err);
+								streamWriter.WriteLine(line);
+								if (ListTraceEvent != null)
 								{
-									ListTraceEvent(this, text);
+									ListTraceEvent(this, line);
 								}
 							}
 						}
 						catch
 						{
-							if ((Delegate)ListTraceEvent != null)
+							if (ListTraceEvent != null)
 							{
 								ListTraceEvent(this, "Unable to log messages: " + err);
 							}
@@ -551,7 +548,7 @@ namespace DMCTrace
 				}
 				catch
 				{
-					if ((Delegate)ListTraceEvent != null)
+					if (ListTraceEvent != null)
 					{
 						ListTraceEvent(this, "Unable to log messages: " + err);
 					}
@@ -582,7 +579,7 @@ namespace DMCTrace
 						}
 						catch
 						{
-							if ((Delegate)ListTraceEvent != null)
+							if (ListTraceEvent != null)
 							{
 								ListTraceEvent(this, "ERROR ON FLUSHING QUEUE TO LOGFILE... ");
 							}
