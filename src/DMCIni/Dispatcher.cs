@@ -1117,7 +1117,7 @@ namespace DMCIni
             o.lWert = result;
             if (o.lWert.Value >= 0)
             {
-                o.strWert = GetDatum((long)o.lWert.Value);
+                o.strWert = GetDatum(o.lWert.Value);
                 if (!string.IsNullOrEmpty(o.strRegel))
                 {
                     if (o.strRegel.Contains("D,DM,D,"))
