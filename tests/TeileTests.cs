@@ -202,7 +202,7 @@ namespace Bralavio.Tests
             List<string> liste = new List<string>();
             t.FireListTrace += (s, msg) => { lock (liste) liste.Add(msg); };
             t.StartThread(1, 15, dir, "t.trc", 2147483647L);
-            t.Add(enuTraceLev.trcBasic, "x", "Hallo");
+            t.Add(enuTraceLev.trcBasic, "x", "Hallo\tWelt —");
             Thread.Sleep(500);
             t.objThread.Destroy = true;
             string datei = Path.Combine(dir, DateTime.Today.ToString("yyyy-MM-dd"), "t.trc");
@@ -210,7 +210,7 @@ namespace Bralavio.Tests
                 Thread.Sleep(100);
             Thread.Sleep(200);
             Assert.False(Directory.Exists(alt));
-            Assert.Contains(File.ReadAllLines(datei), l => l.EndsWith("Hallo"));
+            Assert.Contains(File.ReadAllLines(datei), l => l.EndsWith("Hallo#$09Welt —"));
             lock (liste)
                 Assert.Contains(liste, l => l.EndsWith("Running Trace Thread"));
         }

@@ -446,7 +446,7 @@ namespace DMCTrace
 									// tab (9) becomes "#$09".
 									if (c < 20)
 									{
-										stringBuilder.Append(string.Format("#${0:x2}", c));
+										stringBuilder.Append(string.Format("#${0:x2}", (int)c));
 									}
 									else
 									{
